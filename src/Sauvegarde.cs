@@ -259,9 +259,7 @@ namespace Quatevia.Pmsi.Pivoine.Metier
                                                            Moteur.ChaineSignatureVersion, Moteur.NomArchiveCourante);
                 fichVerSgnStat.AjouterLigne("NB_PAT", Moteur.EntierNbNumAnoDistincts.ToString());
                 fichVerSgnStat.AjouterLigne("NB_RPS_ERRFORMAT", Moteur.NB_RPS_ERRFORMAT.ToString());
-                // The key contains a trailing semicolon, unlike the other keys, and is written as
-                // it stands.
-                fichVerSgnStat.AjouterLigne("NB_RPS_HORSPERIODE;", Moteur.NB_RPS_HORSPERIODE.ToString());
+                fichVerSgnStat.AjouterLigne("NB_RPS_HORSPERIODE", Moteur.NB_RPS_HORSPERIODE.ToString());
                 fichVerSgnStat.Generer(new FileInfo(fichierMesure));
                 return true;
             }

@@ -91,16 +91,11 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
         /// <returns>Une chaine date heure sous la forme d'une chaîne de 14 caractères</returns>
         public static string CalculChaineDateHeureTraitement()
         {
-            char[] SplitDate = { '/', ':' };
             // On récupère la date heure actuel
             DateTime dtActuel = DateTime.Now;
-            // Relies on the current culture's short date being day/month/year with '/' separators,
-            // so index 2 is the year and index 0 the day. On another culture, e.g. month/day/year,
-            // day and month swap or the split yields too few parts.
-            String[] sDate = dtActuel.Date.ToString("d").Split(SplitDate);
-            // format international
-            String laDate = sDate[2].PadLeft(4, '0') + sDate[1].PadLeft(2, '0') +
-                            sDate[0].PadLeft(2, '0');
+            // format international, built from the date's own parts whatever the culture
+            String laDate = dtActuel.Year.ToString().PadLeft(4, '0') + dtActuel.Month.ToString().PadLeft(2, '0') +
+                            dtActuel.Day.ToString().PadLeft(2, '0');
             // Example: 7 March 2024 at 09:05:03 gives "20240307090503", 14 characters, with each
             // part zero-padded to a fixed width.
             String leTmps = dtActuel.Hour.ToString().PadLeft(2, '0') +
@@ -442,7 +437,7 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
 					sbLigSor.Append(ligEnt.Substring(o.iPosRef + o.iTailleRef));
 					ligEnt = sbLigSor.ToString();
 				}
-				return sbLigSor.ToString();
+				return ligEnt;
 			}
 			catch
 			{
@@ -491,7 +486,7 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
 					case "HB3":
 						// The list is cleared before filling, so the shared list never carries
 						// fields from a previous format. An unknown format returns an empty list,
-						// and the line is then rewritten to an empty string.
+						// and the line is then written back as it was read.
 						OReferences.Clear();
 						oRefI0 = new RefAModifier();
 						oRefI1 = new RefAModifier();
