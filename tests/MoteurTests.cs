@@ -1,6 +1,5 @@
 using System.IO;
 using System.IO.Compression;
-using System.Linq;
 using Quatevia.Pmsi.Pivoine.Metier;
 using Quatevia.Pmsi.Pivoine.Metier.Versionnalisation;
 using Xunit;
