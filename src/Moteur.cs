@@ -334,6 +334,10 @@ namespace Quatevia.Pmsi.Pivoine.Metier
                 {
                     Directory.CreateDirectory(Rep.Ref);
                 }
+                if (!Directory.Exists(Rep.Bd))
+                {
+                    Directory.CreateDirectory(Rep.Bd);
+                }
                 #endregion
 
                 #region "Copie des fichiers référentiels"
@@ -368,8 +372,8 @@ namespace Quatevia.Pmsi.Pivoine.Metier
                 Util.SupprimeFichiers(Rep.Wks);
                 Util.SupprimeFichiers(Rep.Export);
 
-                // File.Delete does nothing when the database file is absent, so a first run does
-                // not fail here.
+                // The database folder is made by InitialiserRep and File.Delete does nothing when
+                // the database file is absent, so a first run does not fail here.
                 System.IO.File.Delete(Rep.Bd + @"pivoine.s3db");
                 Quatevia.PIVOINE.COMMON.PivoineManager.RepTrav = Rep.Travail;
                 // Reconfiguring after the delete points the manager at the work folder with a

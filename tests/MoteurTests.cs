@@ -73,6 +73,10 @@ namespace Tests
             using (ZipArchive export = ZipFile.OpenRead(Rep.Export + R + ".rimp.zip"))
             using (ZipArchive data = new ZipArchive(export.GetEntry("data.zip").Open()))
                 Assert.Equal(new[] { R + ".ctla", R + ".r3a", "sgndatim.ver" }, Outils.Entrees(data));
+            File.Delete(Rep.Wks + R + ".r3a");
+            File.Delete(Rep.Wks + R + ".ctla");
+            Directory.Delete(Rep.Export, true);
+            Assert.False(Outils.FermerMessages(Moteur.Lancer));
         }
 
         [Fact]
@@ -101,9 +105,11 @@ namespace Tests
         public void InitialiserRep_cree_l_arborescence_et_copie_les_references()
         {
             Outils.Preparer(racine);
+            Directory.Delete(Rep.Bd, true);
+            Assert.True(Moteur.InitialiserRep());
 
             foreach (string rep in new[] { Rep.Wks, Rep.WksSauvIn, Rep.WksSauvOut, Rep.WksTmp, Rep.Log,
-                Rep.Export, Rep.Ref, Rep.Sys, Rep.Sauvegarde })
+                Rep.Export, Rep.Ref, Rep.Sys, Rep.Sauvegarde, Rep.Bd })
                 Assert.True(Directory.Exists(rep), rep);
             Assert.Equal("table", File.ReadAllText(Rep.Ref + "table.txt"));
         }

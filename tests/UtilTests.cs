@@ -48,10 +48,10 @@ namespace Tests
         public void MiseEnNormalisation_recadre_les_champs_H03_et_garde_les_autres_lignes()
         {
             string h03 = Ligne(170, 0, "H03", 21, "  rss", 41, "  ipp", 105, "12  ", 158, "7   ");
-            string[] sortie = Normaliser(Util.MiseEnNormalisation, h03, "XYZ autre ligne");
+            string[] sortie = Normaliser(Util.MiseEnNormalisation, h03, "XYZ autre ligne", "");
 
             Assert.Equal(Ligne(170, 0, "H03", 21, "RSS", 41, "IPP", 105, "  12", 158, "   7"), sortie[0]);
-            Assert.Equal("XYZ AUTRE LIGNE", sortie[1]);
+            Assert.Equal(new[] { "XYZ AUTRE LIGNE", "" }, new[] { sortie[1], sortie[2] });
         }
 
         [Fact]

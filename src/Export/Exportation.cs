@@ -22,7 +22,8 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Export
         /// Builds root.rimp.zip in the export folder, using the Datim signature as the archive
         /// identifier; this requires the signature to have been computed first.
         /// </summary>
-        public void GenereExport()
+        /// <returns>true si l'archive est construite, false sinon</returns>
+        public bool GenereExport()
         {
             string nomFic;
             nomFic = Rep.Export + Moteur.ChaineRacineNomTraitement + ".rimp.zip";
@@ -65,16 +66,18 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Export
                 archive.RepertoireTemporaire = repExp;
                 archive.ArchiveID = Moteur.ChaineSignatureDatim;
 
-                // A failed build is only reported to the user; the method returns nothing, so
-                // callers cannot detect it.
+                // A failed build is reported to the user and returned as false.
                 if (!archive.construitArchive())
                 {
                     MessageBox.Show("La création de l'archive d'export n'a pas abouti", "PIVOINE - Génération du fichier d'export", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                    return false;
                 }
+                return true;
             }
             catch (Exception e)
             {
                 MessageBox.Show("La création de l'archive d'export n'a pas abouti : " + Environment.NewLine + e.Message, "Export - Génération du fichier", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return false;
             }
         }
 

@@ -36,7 +36,8 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Export
 				cMonZip.AjoutExport(sTmpSgn);
 
                 //Generation du Zip
-                cMonZip.GenereExport();
+                if (!cMonZip.GenereExport())
+                    return false;
 
 				return true;
 			}

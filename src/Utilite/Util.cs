@@ -318,16 +318,15 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
 				sFicEnt = new StreamReader(ficEnt, Encoding.Default);
 				sFicSor = new StreamWriter(ficSor, false, Encoding.Default);
 				// The line's first three characters, taken before upper-casing, choose the layout.
-				// A line shorter than three characters makes Substring throw and aborts the whole
-				// file.
+				// A shorter line has no known layout and is written back as it was read.
 				while ((sLigEnt = sFicEnt.ReadLine()) != null)
-					sFicSor.WriteLine(NormaliseLigne(sLigEnt.ToUpper(), sLigEnt.Substring(0, 3), sbLigSor));
+					sFicSor.WriteLine(NormaliseLigne(sLigEnt.ToUpper(), sLigEnt.Substring(0, Math.Min(3, sLigEnt.Length)), sbLigSor));
 			}
 			catch (Exception ex)
 			{
-				// Only the inner exception of the error is kept, which is often null. The original
-				// message is then lost, and any output already written is closed in place.
-				throw new Exception("Mise en normalisation du fichier", ex.InnerException);
+				// The error is kept as the inner exception, and any output already written is
+				// closed in place.
+				throw new Exception("Mise en normalisation du fichier", ex);
 			}
 			finally
 			{
@@ -360,7 +359,7 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
 			}
 			catch (Exception ex)
 			{
-				throw new Exception("Mise en normalisation du fichier", ex.InnerException);
+				throw new Exception("Mise en normalisation du fichier", ex);
 			}
 			finally
 			{
@@ -393,7 +392,7 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
 			}
 			catch (Exception ex)
 			{
-				throw new Exception("Mise en normalisation du fichier", ex.InnerException);
+				throw new Exception("Mise en normalisation du fichier", ex);
 			}
 			finally
 			{
