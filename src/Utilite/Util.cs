@@ -263,7 +263,7 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
                 // The exact format "ddMMyyyy" with no separators is required; "31022024" fails
                 // because the day does not exist, and "1022024" fails because it has seven digits.
                 CultureInfo culture = new CultureInfo("fr-FR", true);
-                DateTime d = DateTime.ParseExact(laDate, "ddMMyyyy", culture, DateTimeStyles.None);
+                DateTime.ParseExact(laDate, "ddMMyyyy", culture, DateTimeStyles.None);
                 return true;
             }
             catch
@@ -430,9 +430,9 @@ namespace Quatevia.Pmsi.Pivoine.Metier.Utilite
 					// 12".
 					sbLigSor.Append(ligEnt.Substring(0, o.iPosRef));
 					if (o.eCadRef == RefAModifier.eCadrage.gauche)
-						sbLigSor.Append(ligEnt.Substring(o.iPosRef, o.iTailleRef).Trim().PadRight((int)o.iTailleRef, o.cRempRef));
+						sbLigSor.Append(ligEnt.Substring(o.iPosRef, o.iTailleRef).Trim().PadRight(o.iTailleRef, o.cRempRef));
 					if (o.eCadRef == RefAModifier.eCadrage.droite)
-						sbLigSor.Append(ligEnt.Substring(o.iPosRef, o.iTailleRef).Trim().PadLeft((int)o.iTailleRef, o.cRempRef));
+						sbLigSor.Append(ligEnt.Substring(o.iPosRef, o.iTailleRef).Trim().PadLeft(o.iTailleRef, o.cRempRef));
 					sbLigSor.Append(ligEnt.Substring(o.iPosRef + o.iTailleRef));
 					ligEnt = sbLigSor.ToString();
 				}
