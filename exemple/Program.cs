@@ -17,10 +17,11 @@ namespace Exemple
                 Console.WriteLine("Usage : Exemple.exe demarrage travail fichiers depot finess annee periode");
                 return 2;
             }
-            string repFichiers = args[2];
-            Rep.Demarrage = args[0];
-            Rep.Travail = args[1];
-            Rep.Sauvegarde = args[1] + "\\sauvegarde";
+            // Chemins complets : sous Mono, MONO_IOMAP ne traduit les \ que dans un chemin complet
+            string repFichiers = Path.GetFullPath(args[2]);
+            Rep.Demarrage = Path.GetFullPath(args[0]);
+            Rep.Travail = Path.GetFullPath(args[1]);
+            Rep.Sauvegarde = Rep.Travail + "\\sauvegarde";
             if (!Moteur.Initialiser(args[4], args[5], args[6]) || !Moteur.InitialiserRep() || !Moteur.NettoyageRepAvantTraitement())
             {
                 return 1;
